@@ -4,45 +4,6 @@ using System.Text;
 
 namespace FileScannerLib
 {
-    public enum CompareResult3
-    {
-        NotEqual,
-        LikeNoOrder,
-        Like,
-        Equal,
-        EqualNoOrder,
-    }
-
-    public struct BookFileCompareResult
-    {
-        public bool IsDataFill;
-        public CompareResult3 Title;
-        public CompareResult3[,] Authors;
-        public CompareResult3[,] Genres;
-        public CompareResult3[,] Series;
-        public CompareResult3 SrcTitle;
-        public CompareResult3[,] SrcAuthors;
-        public CompareResult3 Date;
-        public CompareResult3 Lang;
-        public CompareResult3 SrcLang;
-        public CompareResult3 DocId;
-        public CompareResult3[,] DocAuthors;
-        public CompareResult3 DocDate;
-        public CompareResult3 Version;
-        public CompareResult3[,] SrcSeries;
-        public CompareResult3 Publisher;
-        public CompareResult3 Pub_City;
-        public CompareResult3 Pub_Year;
-        public CompareResult3 FileMD5;
-        public CompareResult3 BodyMD5;
-        public CompareResult3 Format;
-        public CompareResult3 FileDate;
-        public CompareResult3 FileSize;
-        public CompareResult3[,] ISBN;
-        public CompareResult3[,] Translaters;
-        public CompareResult3 Coverpage;
-    }
-
     /// <summary>
     ///  Класс данных о книге
     /// </summary>

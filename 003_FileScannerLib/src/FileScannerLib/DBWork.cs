@@ -54,13 +54,12 @@ namespace FileScannerLib
             if (!File.Exists(connstring.Database))
             {
                 FbConnection.CreateDatabase(connstring.ToString());
-                FbScript script = new FbScript(Path.Combine(pth, @"SQL\create_data.sql"));
+                FbScript script = FbScript.LoadFromFile(Path.Combine(pth, @"SQL\create_data.sql"));
                 script.Parse();
                 using (FbConnection CurConnection = new FbConnection(connstring.ToString()))
                 {
                     FbBatchExecution fbe = new FbBatchExecution(CurConnection);
-                    foreach (string st in script.Results)
-                        fbe.SqlStatements.Add(st);
+                    fbe.AppendSqlStatements(script);
                     fbe.Execute();
                 }
             }
@@ -1071,7 +1070,7 @@ namespace FileScannerLib
                                                                      CurConnection);
                                 fbCommand2.Parameters.AddWithValue("id1", bid1);
                                 fbCommand2.Parameters.AddWithValue("id2", bid2);
-                                int a = (int)fbCommand2.ExecuteScalar();
+                                int a = Convert.ToInt32(fbCommand2.ExecuteScalar());
                                 if (a > 0)
                                     res = res | 0x00020000
                                           | 1;
@@ -1098,7 +1097,7 @@ namespace FileScannerLib
                             FbCommand fbCommand3 = new FbCommand("select count(*) from book_differ \r\n               where (book_id1 = @id1 and book_id2 = @id2) or (book_id2 = @id1 and book_id1 = @id2)", CurConnection);
                             fbCommand3.Parameters.AddWithValue("id1", bid1);
                             fbCommand3.Parameters.AddWithValue("id2", bid2);
-                            difmark = (int)fbCommand3.ExecuteScalar() == 0 ? 0 : 1;
+                            difmark = Convert.ToInt32(fbCommand3.ExecuteScalar()) == 0 ? 0 : 1;
                         }
 
                         FbCommand fbCommand2 = new FbCommand("insert into book_double(book_id1,mode1, book_id2,mode2,result,difmark)\r\n          values(@id1,@mode1, @id2,@mode2, @rslt,@difmark)", CurConnection);
@@ -1159,7 +1158,7 @@ namespace FileScannerLib
 		public int GetBookCount()
 		{
 			FbCommand fbinsCommand = new FbCommand("select count(*) from BOOK", CurConnection);
-			int recordscount = (int)fbinsCommand.ExecuteScalar();
+			int recordscount = Convert.ToInt32(fbinsCommand.ExecuteScalar());
 			return recordscount;
 		}
 

@@ -41,7 +41,7 @@ namespace FileScannerLib
                 command.CommandText = "SELECT COUNT(*) FROM ("+GetSQL()+")";
                 try
                 {
-                    rowCountValue = (int)command.ExecuteScalar();
+                    rowCountValue = Convert.ToInt32(command.ExecuteScalar());
                 }
                 catch
                 {

@@ -1,0 +1,61 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using FileScannerLib;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace FB2Duplicates.Tests
+{
+    /// <summary>
+    /// A temporary folder with the schema and the Firebird client link, as beside the built program.
+    /// </summary>
+    public static class TestData
+    {
+        public static string NewFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "fb2d_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        public static string DbFolder()
+        {
+            string dir = NewFolder();
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            Directory.CreateDirectory(Path.Combine(dir, "SQL"));
+            File.Copy(Path.Combine(bin, "SQL", "create_data.sql"), Path.Combine(dir, "SQL", "create_data.sql"));
+            Process.Start("ln", "-s \"" + Path.Combine(bin, "Client64\\fbembed.dll") + "\" \"" + Path.Combine(dir, "Client64\\fbembed.dll") + "\"").WaitForExit();
+            return dir;
+        }
+
+        public static Scanner NewScanner()
+        {
+            Scanner sc = new Scanner();
+            sc.db.Connect(DbFolder());
+            return sc;
+        }
+
+        /// <summary>
+        /// A tiny FB2 text; body gives the book's text, extra goes into title-info.
+        /// </summary>
+        public static string Fb2(string title, string author, string body, string docid = "", string version = "1.0", string extra = "")
+        {
+            string[] a = author.Split(' ');
+            return "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<FictionBook xmlns=\"http://www.gribuser.ru/xml/fictionbook/2.0\"><description><title-info>" +
+                "<genre>sf</genre><author><first-name>" + a[0] + "</first-name><last-name>" + a[1] + "</last-name></author>" +
+                "<book-title>" + title + "</book-title><lang>ru</lang>" + extra + "</title-info>" +
+                "<document-info><id>" + docid + "</id><version>" + version + "</version></document-info></description>" +
+                "<body><p>" + body + "</p></body></FictionBook>";
+        }
+
+        public static string Write(string dir, string name, string text, Encoding enc = null)
+        {
+            string fn = Path.Combine(dir, name);
+            File.WriteAllText(fn, text, enc ?? new UTF8Encoding(false));
+            return fn;
+        }
+    }
+}

@@ -179,25 +179,19 @@ namespace FB2Duplicates.Tests
             TestData.Write(coll, "a.fb2", TestData.Fb2("Книга", "Иван Петров", "Текст"));
             TestData.Write(inp, "same.fb2", TestData.Fb2("Книга", "Иван Петров", "Текст"));
             TestData.Write(inp, "new.fb2", TestData.Fb2("Новая", "Пётр Иванов", "Новый"));
+            TestData.Write(inp, "new2.fb2", TestData.Fb2("Новая", "Пётр Иванов", "Новый 2"));
+            TestData.Write(inp, "other.fb2", TestData.Fb2("Другая", "Анна Сидорова", "Другой"));
             sc.ReFillBookCollection(coll, true);
             sc.ScanBook(inp, true);
             sc.FillLikeBooks(DBDataMode.Scan, false);
             FbDataDoubleRetriever r = sc.db.RetrieverScan;
-            r.Refresh();
-            Assert.Equal(2, r.RowCount);
-            DataTableResults(sc, r, out BookWorkResult newres, out BookWorkResult sameres);
-            Assert.Equal(BookWorkResult.New, newres);
-            Assert.Equal(BookWorkResult.Equal, sameres);
+            Dictionary<string, BookWorkResult> res = TestData.Results(r, sc.db.CacheScan);
+            Assert.Equal(4, res.Count);
+            Assert.Equal(BookWorkResult.New, res["other.fb2"]);
+            Assert.Equal(BookWorkResult.NewWarn, res["new.fb2"]);
+            Assert.Equal(BookWorkResult.NewWarn, res["new2.fb2"]);
+            Assert.Equal(BookWorkResult.Equal, res["same.fb2"]);
             sc.db.Disconnect();
-        }
-
-        private static void DataTableResults(Scanner sc, FbDataDoubleRetriever r, out BookWorkResult newres, out BookWorkResult sameres)
-        {
-            System.Data.DataTable t = r.SupplyPageOfData(0, 10);
-            Func<int, BookWorkResult> res = i => r.GetBookWorkResult(t.Rows[i]["result"] is DBNull ? 0 : Convert.ToInt32(t.Rows[i]["result"]),
-                t.Rows[i]["result_s"] is DBNull ? 0 : Convert.ToInt32(t.Rows[i]["result_s"]), t.Rows[i]["updated"] is DBNull ? 0 : Convert.ToInt32(t.Rows[i]["updated"]));
-            newres = res(t.Rows[0]["FILENAME"].ToString().EndsWith("new.fb2") ? 0 : 1);
-            sameres = res(t.Rows[0]["FILENAME"].ToString().EndsWith("new.fb2") ? 1 : 0);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
@@ -49,6 +50,24 @@ namespace FB2Duplicates.Tests
                 "<book-title>" + title + "</book-title><lang>ru</lang>" + extra + "</title-info>" +
                 "<document-info><id>" + docid + "</id><version>" + version + "</version></document-info></description>" +
                 "<body><p>" + body + "</p></body></FictionBook>";
+        }
+
+        /// <summary>
+        /// The listed books, read through the cache as the main window reads them: file name to result.
+        /// </summary>
+        public static Dictionary<string, BookWorkResult> Results(FbDataDoubleRetriever r, Cache c)
+        {
+            r.Refresh();
+            c.Clear();
+            Dictionary<string, BookWorkResult> res = new Dictionary<string, BookWorkResult>();
+            for (int i = 0; i < r.RowCount; i++)
+            {
+                int[] v = new int[3];
+                for (int j = 0; j < 3; j++)
+                    int.TryParse(c.RetrieveElement(i, 4 + j), out v[j]);
+                res[Path.GetFileName(c.RetrieveElement(i, 2))] = c.RetrieveElement(i, 1) != "0" ? BookWorkResult.Error : r.GetBookWorkResult(v[0], v[1], v[2]);
+            }
+            return res;
         }
 
         public static string Write(string dir, string name, string text, Encoding enc = null)

@@ -295,6 +295,99 @@ namespace FileScannerLib
             return new BookSeries(name != null ? name.Value.Trim() : string.Empty, number != null && int.TryParse(number.Value, out num) ? num : -1);
         }
 
+        /// <summary>
+        /// Временная копия книги (файл из архива извлекается) под ее собственным именем
+        /// </summary>
+        public string ExtractToTemp(string filename, string fnameinarc)
+        {
+            string tmpdir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(tmpdir);
+            string tmp = Path.Combine(tmpdir, Path.GetFileName(fnameinarc == string.Empty ? filename : fnameinarc));
+            CopyBook(filename, fnameinarc, tmp, false);
+            return tmp;
+        }
+
+        /// <summary>
+        /// Скопировать (переместить) книгу под новым именем; книга из архива извлекается
+        /// </summary>
+        public void CopyBook(string filename, string fnameinarc, string newname, bool move)
+        {
+            if (Path.GetFileNameWithoutExtension(newname).Trim() == string.Empty)
+                throw new ArgumentException(Resources.stErrEmptyName);
+            string dir = Path.GetDirectoryName(newname);
+            if (dir != string.Empty)
+                Directory.CreateDirectory(dir);
+            if (fnameinarc == string.Empty)
+            {
+                if (move)
+                    File.Move(filename, newname);
+                else
+                    File.Copy(filename, newname, true);
+                return;
+            }
+            using (ZipFile zf = new ZipFile(filename))
+            {
+                ZipEntry ze = zf.GetEntry(fnameinarc);
+                if (ze == null)
+                    throw new FileNotFoundException(Resources.stErrFileNotFoundInArc);
+                using (FileStream fs = File.Create(newname))
+                    zf.GetInputStream(ze).CopyTo(fs);
+            }
+            if (move)
+                DeleteBookFile(filename, fnameinarc);
+        }
+
+        /// <summary>
+        /// Записать измененную копию обратно: в файл или в архив
+        /// </summary>
+        public void WriteBack(string tmpfile, string filename, string fnameinarc)
+        {
+            if (fnameinarc == string.Empty)
+            {
+                File.Copy(tmpfile, filename, true);
+                return;
+            }
+            try
+            {
+                using (ZipFile zf = new ZipFile(filename))
+                {
+                    zf.BeginUpdate();
+                    zf.Add(tmpfile, fnameinarc);
+                    zf.CommitUpdate();
+                }
+            }
+            catch (Exception e)
+            {
+                throw new IOException(Resources.stErrZipAdd + ": " + e.Message, e);
+            }
+        }
+
+        /// <summary>
+        /// Удалить файл книги или книгу из архива
+        /// </summary>
+        public void DeleteBookFile(string filename, string fnameinarc)
+        {
+            if (fnameinarc == string.Empty)
+            {
+                File.Delete(filename);
+                return;
+            }
+            try
+            {
+                using (ZipFile zf = new ZipFile(filename))
+                {
+                    zf.BeginUpdate();
+                    if (!zf.Delete(fnameinarc))
+                        throw new FileNotFoundException(Resources.stErrFileNotFoundInArc);
+                    zf.CommitUpdate();
+                }
+            }
+            catch (Exception e)
+            {
+                throw new IOException(Resources.stErrCantDelFile + ": " + e.Message, e);
+            }
+        }
+
         private static string GetMd5Hash(byte[] data)
         {
             using (MD5 md5 = MD5.Create())

@@ -138,8 +138,11 @@ namespace FB2Duplicates.Tests
             string dir = TestData.NewFolder();
             for (int i = 0; i < 3; i++)
                 TestData.Write(dir, i + ".fb2", TestData.Fb2("Т" + i, "Иван Петров", i.ToString()));
+            List<bool> logs = new List<bool>();
+            fscanner.OnLogFile = (f, a, isstart) => logs.Add(isstart);
             fscanner.DoPath(dir, false, bf => { books.Add(bf); fscanner.State = FileScannerState.Cancel; return true; }, true);
             Assert.Single(books);
+            Assert.Equal(new[] { true, false }, logs);
             Assert.Equal(FileScannerState.Cancel, fscanner.State);
         }
 

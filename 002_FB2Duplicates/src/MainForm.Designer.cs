@@ -27,6 +27,13 @@ namespace FB2Duplicates
             this.btnViewDiffer = new System.Windows.Forms.ToolStripButton();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.btnSettings = new System.Windows.Forms.ToolStripButton();
+            this.toolStripSeparator3 = new System.Windows.Forms.ToolStripSeparator();
+            this.btnView = new System.Windows.Forms.ToolStripButton();
+            this.btnCompare = new System.Windows.Forms.ToolStripButton();
+            this.btnDelete = new System.Windows.Forms.ToolStripButton();
+            this.btnCopy = new System.Windows.Forms.ToolStripButton();
+            this.btnClear = new System.Windows.Forms.ToolStripButton();
+            this.btnCatalog = new System.Windows.Forms.ToolStripButton();
             this.statusStrip = new System.Windows.Forms.StatusStrip();
             this.lblStatus = new System.Windows.Forms.ToolStripStatusLabel();
             this.lblFilter = new System.Windows.Forms.ToolStripStatusLabel();
@@ -65,7 +72,8 @@ namespace FB2Duplicates
             // 
             this.toolStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.cbJob, this.btnGo, this.toolStripSeparator1, this.btnModeMain, this.btnModeScan,
-            this.ddFilter, this.btnViewDiffer, this.toolStripSeparator2, this.btnSettings});
+            this.ddFilter, this.btnViewDiffer, this.toolStripSeparator2, this.btnSettings, this.toolStripSeparator3,
+            this.btnView, this.btnCompare, this.btnDelete, this.btnCopy, this.btnClear, this.btnCatalog});
             this.toolStrip.Name = "toolStrip";
             this.cbJob.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cbJob.Items.AddRange(new object[] { "Обновить коллекцию", "Сканировать новые книги", "Найти дубликаты в коллекции" });
@@ -83,6 +91,18 @@ namespace FB2Duplicates
             this.btnViewDiffer.Click += new System.EventHandler(this.btnViewDiffer_Click);
             this.btnSettings.Text = "Настройки";
             this.btnSettings.Click += new System.EventHandler(this.btnSettings_Click);
+            this.btnView.Text = "Просмотр";
+            this.btnView.Click += new System.EventHandler(this.btnView_Click);
+            this.btnCompare.Text = "Сравнить";
+            this.btnCompare.Click += new System.EventHandler(this.btnCompare_Click);
+            this.btnDelete.Text = "Удалить";
+            this.btnDelete.Click += new System.EventHandler(this.btnDelete_Click);
+            this.btnCopy.Text = "В коллекцию";
+            this.btnCopy.Click += new System.EventHandler(this.btnCopy_Click);
+            this.btnClear.Text = "Очистить коллекцию";
+            this.btnClear.Click += new System.EventHandler(this.btnClear_Click);
+            this.btnCatalog.Text = "Каталог";
+            this.btnCatalog.Click += new System.EventHandler(this.btnCatalog_Click);
             // 
             // statusStrip
             // 
@@ -139,6 +159,7 @@ namespace FB2Duplicates
             this.dgvDoubles.RowHeadersVisible = false;
             this.dgvDoubles.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
             this.dgvDoubles.SelectionChanged += new System.EventHandler(this.dgvDoubles_SelectionChanged);
+            this.dgvDoubles.CellDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvDoubles_CellDoubleClick);
             this.colDblFile.HeaderText = "Дубликат";
             this.colDblFile.Width = 200;
             this.colDblArc.HeaderText = "Имя в архиве";
@@ -211,6 +232,13 @@ namespace FB2Duplicates
         private System.Windows.Forms.ToolStripButton btnViewDiffer;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
         private System.Windows.Forms.ToolStripButton btnSettings;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
+        private System.Windows.Forms.ToolStripButton btnView;
+        private System.Windows.Forms.ToolStripButton btnCompare;
+        private System.Windows.Forms.ToolStripButton btnDelete;
+        private System.Windows.Forms.ToolStripButton btnCopy;
+        private System.Windows.Forms.ToolStripButton btnClear;
+        private System.Windows.Forms.ToolStripButton btnCatalog;
         private System.Windows.Forms.StatusStrip statusStrip;
         private System.Windows.Forms.ToolStripStatusLabel lblStatus;
         private System.Windows.Forms.ToolStripStatusLabel lblFilter;

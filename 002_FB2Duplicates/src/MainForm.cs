@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using FileScannerLib;
+using BookNameMacroLib;
 using FB2Duplicates.Properties;
 
 namespace FB2Duplicates
@@ -59,6 +60,7 @@ namespace FB2Duplicates
             Location = formsettings.FormLocation;
             Size = formsettings.FormSize;
             scanner.fscanner.OnLogFile = LogFile;
+            extprocesses.procclosed = ep => BeginInvoke(new Action<ExtProcess>(ProcessClosed), ep);
             cbJob.SelectedIndex = 1;
             btnViewDiffer.Checked = settings.bViewDifferent;
             for (int i = 0; i < FilterBits.Length; i++)
@@ -426,8 +428,225 @@ namespace FB2Duplicates
                     return;
             }
             settings.SaveToFile(SettingsFile);
+            scanner.macro = null;
             btnViewDiffer.Checked = scanner.db.RetrieverMain.ViewDiffer = settings.bViewDifferent;
             RefreshData();
+        }
+
+        #endregion
+        #region File jobs
+
+        void ShowError(Exception ex)
+        {
+            MessageBox.Show(Resources.stFileWorkError + "\n" + ex.Message, Resources.stError);
+        }
+
+        /// <summary>
+        /// Временная копия книги; null, если файла книги нет (книга помечается ошибкой)
+        /// </summary>
+        string TempCopy(int id, DBDataMode m, out string filename, out string fnameinarc)
+        {
+            string format;
+            scanner.db.GetBookFileName(id, m, out filename, out fnameinarc, out format);
+            if (!File.Exists(filename))
+            {
+                MessageBox.Show(Resources.stFileNotFound + ": " + filename, Resources.stError);
+                scanner.db.SetBookError(id, 3); // файл не найден
+                RefreshData();
+                return null;
+            }
+            return scanner.fscanner.ExtractToTemp(filename, fnameinarc);
+        }
+
+        internal void ViewBook(int id, DBDataMode m)
+        {
+            try
+            {
+                string fn, fa;
+                string tmp = TempCopy(id, m, out fn, out fa);
+                if (tmp != null)
+                    extprocesses.Add(settings.ExternalViewer == "" ? tmp : settings.ExternalViewer, fa, fn, tmp, id, m, "", "", "", 0, m);
+            }
+            catch (Exception ex)
+            {
+                ShowError(ex);
+            }
+        }
+
+        internal void CompareBooks()
+        {
+            if (dgvBooks.CurrentRow == null || dgvDoubles.CurrentRow == null)
+                return;
+            int id1 = BookValue(dgvBooks.CurrentRow.Index, 0);
+            int[] d = (int[])dgvDoubles.CurrentRow.Tag;
+            try
+            {
+                string fn1, fa1, fn2 = "", fa2 = "";
+                string tmp1 = TempCopy(id1, mode, out fn1, out fa1);
+                string tmp2 = tmp1 == null ? null : TempCopy(d[0], (DBDataMode)d[1], out fn2, out fa2);
+                if (tmp2 != null)
+                    extprocesses.Add(settings.ComparePath, fa1, fn1, tmp1, id1, mode, fa2, fn2, tmp2, d[0], (DBDataMode)d[1]);
+            }
+            catch (Exception ex)
+            {
+                ShowError(ex);
+            }
+        }
+
+        /// <summary>
+        /// Внешняя программа закрыта: измененные временные копии записываются обратно
+        /// </summary>
+        void ProcessClosed(ExtProcess ep)
+        {
+            if (ep.tempfilename1 != "" && FileScanner.getMd5HashFile(ep.tempfilename1) != ep.f1MD5 &&
+                MessageBox.Show(string.Format(Resources.stFileChageReq, Path.Combine(ep.filename1, ep.zipname1)), Resources.stConfirm, MessageBoxButtons.YesNo) == DialogResult.Yes)
+                SaveChanged(ep.tempfilename1, ep.filename1, ep.zipname1, ep.bookid1, ep.modef1);
+            if (ep.tempfilename2 != "" && FileScanner.getMd5HashFile(ep.tempfilename2) != ep.f2MD5 &&
+                MessageBox.Show(string.Format(Resources.stFileChageReq, Path.Combine(ep.filename2, ep.zipname2)), Resources.stConfirm, MessageBoxButtons.YesNo) == DialogResult.Yes)
+                SaveChanged(ep.tempfilename2, ep.filename2, ep.zipname2, ep.bookid2, ep.modef2);
+        }
+
+        void SaveChanged(string tmp, string filename, string fnameinarc, int id, DBDataMode m)
+        {
+            try
+            {
+                Backup(filename);
+                scanner.fscanner.WriteBack(tmp, filename, fnameinarc);
+                BookFile bf = scanner.fscanner.ReadBook(filename, fnameinarc, settings.bExtractToMem);
+                bf.id = id;
+                scanner.db.InsertBook(bf, m, false);
+            }
+            catch (Exception ex)
+            {
+                ShowError(ex);
+            }
+            RefreshData();
+        }
+
+        void Backup(string filename)
+        {
+            if (settings.bBackup)
+                scanner.fscanner.CopyBook(filename, "", Path.Combine(settings.BackupPath, Path.GetFileName(filename)), false);
+        }
+
+        internal void DeleteBook(int id, DBDataMode m)
+        {
+            string fn, fa, format;
+            scanner.db.GetBookFileName(id, m, out fn, out fa, out format);
+            if (MessageBox.Show(string.Format(Resources.stDeleteConfirm, Path.Combine(fn, fa)), Resources.stConfirm, MessageBoxButtons.YesNo) != DialogResult.Yes)
+                return;
+            try
+            {
+                Backup(fn);
+                try
+                {
+                    scanner.fscanner.DeleteBookFile(fn, fa);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(Resources.stFileDelErr + "\n" + ex.Message, Resources.stError);
+                    return;
+                }
+                scanner.db.DeleteBook(id, m);
+            }
+            catch (Exception ex)
+            {
+                ShowError(ex);
+            }
+            RefreshData();
+        }
+
+        /// <summary>
+        /// Скопировать новую книгу в коллекцию под именем из шаблона
+        /// </summary>
+        internal void CopyToCollection(int id)
+        {
+            if (!Directory.Exists(settings.CopyPath))
+            {
+                MessageBox.Show(Resources.stPathNotExists + ": " + settings.CopyPath, Resources.stError);
+                return;
+            }
+            try
+            {
+                if (scanner.macro == null)
+                    scanner.macro = new BookNameMacro(File.ReadAllText(settings.fnTemplate));
+                BookFile bf = scanner.db.GetBookData(id, DBDataMode.Scan);
+                string name = scanner.macro.GetBookName(bf);
+                if (settings.bTranslit)
+                    name = UnifyString.TranslitFront(name);
+                if (settings.bReplaceSpace)
+                    name = name.Replace(' ', '_');
+                string newname = Path.Combine(settings.CopyPath, name + "." + bf.Format);
+                if (!settings.bCopyFileAuto)
+                {
+                    using (SaveFileDialog dlg = new SaveFileDialog())
+                    {
+                        dlg.FileName = newname;
+                        if (dlg.ShowDialog(this) != DialogResult.OK)
+                            return;
+                        newname = dlg.FileName;
+                    }
+                }
+                scanner.fscanner.CopyBook(bf.FileName, bf.FNameInArc, newname, settings.bMoveFile);
+                BookFile nb = scanner.fscanner.ReadBook(newname, "", settings.bExtractToMem);
+                scanner.db.InsertBookDataInCollection(nb);
+                scanner.db.InsBookNewStateInScan(id, nb.id, 1);
+            }
+            catch (Exception ex)
+            {
+                ShowError(ex);
+            }
+            RefreshData();
+        }
+
+        internal void ClearCollection()
+        {
+            if (MessageBox.Show(btnClear.Text + "?", Resources.stConfirm, MessageBoxButtons.YesNo) != DialogResult.Yes)
+                return;
+            scanner.db.DeleteAllBooks();
+            RefreshData();
+        }
+
+        private void btnView_Click(object sender, EventArgs e)
+        {
+            if (dgvBooks.CurrentRow != null)
+                ViewBook(BookValue(dgvBooks.CurrentRow.Index, 0), mode);
+        }
+
+        private void dgvDoubles_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
+        {
+            if (e.RowIndex >= 0)
+            {
+                int[] d = (int[])dgvDoubles.Rows[e.RowIndex].Tag;
+                ViewBook(d[0], (DBDataMode)d[1]);
+            }
+        }
+
+        private void btnCompare_Click(object sender, EventArgs e)
+        {
+            CompareBooks();
+        }
+
+        private void btnDelete_Click(object sender, EventArgs e)
+        {
+            if (dgvBooks.CurrentRow != null)
+                DeleteBook(BookValue(dgvBooks.CurrentRow.Index, 0), mode);
+        }
+
+        private void btnCopy_Click(object sender, EventArgs e)
+        {
+            if (dgvBooks.CurrentRow != null && mode == DBDataMode.Scan)
+                CopyToCollection(BookValue(dgvBooks.CurrentRow.Index, 0));
+        }
+
+        private void btnClear_Click(object sender, EventArgs e)
+        {
+            ClearCollection();
+        }
+
+        private void btnCatalog_Click(object sender, EventArgs e)
+        {
+            new CatalogForm(scanner.db).Show(this);
         }
 
         #endregion

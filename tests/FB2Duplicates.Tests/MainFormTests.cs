@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using FileScannerLib;
 using FB2Duplicates.Properties;
 using Xunit;
@@ -83,6 +86,156 @@ namespace FB2Duplicates.Tests
             Assert.Equal(1, form.dgvDoubles.RowCount);
             form.MarkDiffer(true);
             Assert.Equal(0, form.dgvBooks.RowCount);
+            form.Close();
+        }
+        /// <summary>
+        /// Answers every message box with its first button (Yes, OK) while the job runs.
+        /// </summary>
+        static Timer AnswerYes()
+        {
+            Timer t = new Timer { Interval = 100 };
+            t.Tick += delegate
+            {
+                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.GetType().Name == "MessageBoxForm");
+                if (f != null)
+                    ((Button)f.Controls[0]).PerformClick();
+            };
+            t.Start();
+            return t;
+        }
+
+        static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 200 && !done(); i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
+            }
+        }
+
+        static string Script(string text)
+        {
+            string fn = TestData.Write(TestData.NewFolder(), "prog.sh", "#!/bin/sh\n" + text + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + fn).WaitForExit();
+            return fn;
+        }
+
+        /// <summary>
+        /// A collection of a.fb2 and b.fb2 inside books.zip, and c.fb2 beside it.
+        /// </summary>
+        static MainForm Collection(out string coll)
+        {
+            coll = TestData.NewFolder();
+            string a = TestData.Write(coll, "a.fb2", TestData.Fb2("Сад", "Иван Петров", "текст"));
+            string b = TestData.Write(coll, "b.fb2", TestData.Fb2("Сад", "Иван Петров", "дом"));
+            using (ICSharpCode.SharpZipLib.Zip.ZipFile zf = ICSharpCode.SharpZipLib.Zip.ZipFile.Create(Path.Combine(coll, "books.zip")))
+            {
+                zf.BeginUpdate();
+                zf.Add(a, "a.fb2");
+                zf.Add(b, "b.fb2");
+                zf.CommitUpdate();
+            }
+            File.Delete(a);
+            File.Delete(b);
+            TestData.Write(coll, "c.fb2", TestData.Fb2("Лес", "Анна Сидорова", "лес"));
+            MainForm form = Open();
+            form.settings.CollectionPath = coll;
+            form.settings.BackupPath = TestData.NewFolder();
+            form.UpdateCollection();
+            return form;
+        }
+
+        static int Id(MainForm form, string file, string inarc)
+        {
+            int id;
+            string fmd5, bmd5;
+            form.scanner.db.BookExists(file, inarc, out id, out fmd5, out bmd5);
+            return id;
+        }
+
+        [Fact]
+        public void EditedCopyIsWrittenBackIntoArchive()
+        {
+            string coll;
+            MainForm form = Collection(out coll);
+            string zip = Path.Combine(coll, "books.zip");
+            int id = Id(form, zip, "a.fb2");
+            form.settings.ExternalViewer = Script("sed -i 's/Сад/Пруд/' \"$1\"");
+            Timer t = AnswerYes();
+            form.ViewBook(id, DBDataMode.Main);
+            WaitFor(() => form.scanner.db.GetBookData(id, DBDataMode.Main).Title == "Пруд");
+            t.Stop();
+            Assert.Equal("Пруд", form.scanner.db.GetBookData(id, DBDataMode.Main).Title);
+            Assert.Equal("Пруд", form.scanner.fscanner.ReadBook(zip, "a.fb2", true).Title);
+            Assert.Equal("Сад", form.scanner.fscanner.ReadBook(Path.Combine(form.settings.BackupPath, "books.zip"), "a.fb2", true).Title);
+            form.Close();
+        }
+
+        [Fact]
+        public void CompareRunsOnCopiesAndMissingFileIsMarked()
+        {
+            string coll;
+            MainForm form = Collection(out coll);
+            string log = Path.Combine(TestData.NewFolder(), "log");
+            form.settings.ComparePath = Script("cat \"$1\" \"$2\" > " + log);
+            form.CompareBooks();
+            WaitFor(() => File.Exists(log) && new FileInfo(log).Length > 0);
+            Assert.Contains("<p>текст</p>", File.ReadAllText(log));
+            Assert.Contains("<p>дом</p>", File.ReadAllText(log));
+
+            int id = Id(form, Path.Combine(coll, "c.fb2"), "");
+            File.Delete(Path.Combine(coll, "c.fb2"));
+            Timer t = AnswerYes();
+            form.ViewBook(id, DBDataMode.Main);
+            t.Stop();
+            Assert.True(form.scanner.db.GetBookData(id, DBDataMode.Main).fError > 0);
+            Assert.Contains(Resources.stBookError, Enumerable.Range(0, form.dgvBooks.RowCount).Select(i => form.dgvBooks[2, i].Value));
+            form.Close();
+        }
+
+        [Fact]
+        public void DeletedBookLeavesArchiveAndCollection()
+        {
+            string coll;
+            MainForm form = Collection(out coll);
+            string zip = Path.Combine(coll, "books.zip");
+            Timer t = AnswerYes();
+            form.DeleteBook(Id(form, zip, "b.fb2"), DBDataMode.Main);
+            t.Stop();
+            Assert.Equal(2, form.scanner.db.GetBookCount());
+            Assert.Equal(1, form.scanner.fscanner.ReadBook(zip, "b.fb2", true).fError);
+            Assert.Equal("Сад", form.scanner.fscanner.ReadBook(Path.Combine(form.settings.BackupPath, "books.zip"), "b.fb2", true).Title);
+            form.Close();
+        }
+
+        [Fact]
+        public void ScannedBookIsCopiedIntoCollectionUnderTemplateName()
+        {
+            string coll;
+            MainForm form = Collection(out coll);
+            form.settings.ScanPath = TestData.NewFolder();
+            TestData.Write(form.settings.ScanPath, "new.fb2", TestData.Fb2("Новая книга", "Петр Иванов", "новая"));
+            form.settings.CopyPath = coll;
+            form.settings.fnTemplate = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Template", "default.tmpl");
+            form.settings.bTranslit = form.settings.bReplaceSpace = true;
+            form.ScanBooks();
+            form.CopyToCollection(1);
+            string copy = Path.Combine(coll, "Ivanov_Petr_-_Novaya_kniga.fb2");
+            Assert.True(File.Exists(copy), string.Join(",", Directory.GetFiles(coll)));
+            Assert.True(Id(form, copy, "") > 0);
+            Assert.Equal(Resources.stBookUpdated, form.dgvBooks[2, 0].Value);
+            form.Close();
+        }
+
+        [Fact]
+        public void CollectionIsCleared()
+        {
+            string coll;
+            MainForm form = Collection(out coll);
+            Timer t = AnswerYes();
+            form.ClearCollection();
+            t.Stop();
+            Assert.Equal(0, form.scanner.db.GetBookCount());
             form.Close();
         }
     }

@@ -498,16 +498,18 @@ namespace FB2Duplicates
         /// </summary>
         void ProcessClosed(ExtProcess ep)
         {
-            if (ep.tempfilename1 != "" && FileScanner.getMd5HashFile(ep.tempfilename1) != ep.f1MD5 &&
-                MessageBox.Show(string.Format(Resources.stFileChageReq, Path.Combine(ep.filename1, ep.zipname1)), Resources.stConfirm, MessageBoxButtons.YesNo) == DialogResult.Yes)
-                SaveChanged(ep.tempfilename1, ep.filename1, ep.zipname1, ep.bookid1, ep.modef1);
-            if (ep.tempfilename2 != "" && FileScanner.getMd5HashFile(ep.tempfilename2) != ep.f2MD5 &&
-                MessageBox.Show(string.Format(Resources.stFileChageReq, Path.Combine(ep.filename2, ep.zipname2)), Resources.stConfirm, MessageBoxButtons.YesNo) == DialogResult.Yes)
-                SaveChanged(ep.tempfilename2, ep.filename2, ep.zipname2, ep.bookid2, ep.modef2);
+            SaveChanged(ep.tempfilename1, ep.f1MD5, ep.filename1, ep.zipname1, ep.bookid1, ep.modef1);
+            SaveChanged(ep.tempfilename2, ep.f2MD5, ep.filename2, ep.zipname2, ep.bookid2, ep.modef2);
         }
 
-        void SaveChanged(string tmp, string filename, string fnameinarc, int id, DBDataMode m)
+        /// <summary>
+        /// Копия, чей MD5 отличается от взятого при запуске, изменена: по согласию записать ее обратно
+        /// </summary>
+        void SaveChanged(string tmp, string md5, string filename, string fnameinarc, int id, DBDataMode m)
         {
+            if (tmp == "" || FileScanner.getMd5HashFile(tmp) == md5 ||
+                MessageBox.Show(string.Format(Resources.stFileChageReq, Path.Combine(filename, fnameinarc)), Resources.stConfirm, MessageBoxButtons.YesNo) != DialogResult.Yes)
+                return;
             try
             {
                 Backup(filename);

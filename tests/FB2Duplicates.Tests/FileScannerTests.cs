@@ -159,16 +159,13 @@ namespace FB2Duplicates.Tests
             sc.db.RetrieverMain.Refresh();
             Assert.Equal(2, sc.db.RetrieverMain.RowCount);
 
-            int ida, idb;
-            string fmd5, bmd5;
-            sc.db.BookExists(a, "", out ida, out fmd5, out bmd5);
+            int ida = TestData.BookId(sc.db, a, "");
             DateTime upd = sc.db.GetBookData(ida, DBDataMode.Main).FileDate;
             TestData.Write(dir, "b.fb2", TestData.Fb2("Новое", "Иван Петров", "Новый текст"));
             sc.ReFillBookCollection(dir, true);
             Assert.Equal(3, sc.db.GetBookCount());
             Assert.Equal(upd, sc.db.GetBookData(ida, DBDataMode.Main).FileDate);
-            Assert.True(sc.db.BookExists(b, "", out idb, out fmd5, out bmd5));
-            Assert.Equal("Новое", sc.db.GetBookData(idb, DBDataMode.Main).Title);
+            Assert.Equal("Новое", sc.db.GetBookData(TestData.BookId(sc.db, b, ""), DBDataMode.Main).Title);
             sc.db.RetrieverMain.Refresh();
             Assert.Equal(0, sc.db.RetrieverMain.RowCount);
             sc.db.Disconnect();

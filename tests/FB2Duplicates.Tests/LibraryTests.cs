@@ -73,14 +73,6 @@ namespace FB2Duplicates.Tests
             return sc;
         }
 
-        private static int Id(Scanner sc, string dir, string name)
-        {
-            int id;
-            string fmd5, bmd5;
-            sc.db.BookExists(Path.Combine(dir, name), "", out id, out fmd5, out bmd5);
-            return id;
-        }
-
         [Fact]
         public void CollectionDoublesFallIntoBands()
         {
@@ -104,7 +96,7 @@ namespace FB2Duplicates.Tests
             Assert.Equal(new[] { "a1.fb2", "a2.fb2" }, TestData.Results(r, sc.db.CacheMain).Keys);
             r.FilterMask = FbDataDoubleRetriever.FilterMaskNewVer | FbDataDoubleRetriever.FilterMaskOldVer | FbDataDoubleRetriever.FilterMaskDifDesc;
             Assert.Equal(new[] { "c1.fb2", "c2.fb2", "e1.fb2", "e2.fb2" }, TestData.Results(r, sc.db.CacheMain).Keys);
-            sc.db.SetBookError(Id(sc, dir, "f.fb2"), 3);
+            sc.db.SetBookError(TestData.BookId(sc.db, Path.Combine(dir, "f.fb2"), ""), 3);
             r.FilterMask = FbDataDoubleRetriever.FilterMaskError;
             Assert.Equal(BookWorkResult.Error, TestData.Results(r, sc.db.CacheMain)["f.fb2"]);
             r.FilterMask = 0;
@@ -143,7 +135,7 @@ namespace FB2Duplicates.Tests
         {
             string dir;
             Scanner sc = Collection(out dir);
-            int d1 = Id(sc, dir, "d1.fb2"), d2 = Id(sc, dir, "d2.fb2");
+            int d1 = TestData.BookId(sc.db, Path.Combine(dir, "d1.fb2"), ""), d2 = TestData.BookId(sc.db, Path.Combine(dir, "d2.fb2"), "");
             DataTable t = new DataTable();
             sc.db.FillDataTableForDoubles(t, d1, DBDataMode.Main, DBDataMode.Main);
             Assert.Equal(d2, Convert.ToInt32(t.Rows.Cast<DataRow>().Single()["book_id2"]));
@@ -167,7 +159,7 @@ namespace FB2Duplicates.Tests
         {
             string dir;
             Scanner sc = Collection(out dir);
-            sc.db.DeleteBook(Id(sc, dir, "a1.fb2"), DBDataMode.Main);
+            sc.db.DeleteBook(TestData.BookId(sc.db, Path.Combine(dir, "a1.fb2"), ""), DBDataMode.Main);
             Assert.Equal(8, sc.db.GetBookCount());
             Assert.DoesNotContain("a2.fb2", TestData.Results(sc.db.RetrieverMain, sc.db.CacheMain).Keys);
 
@@ -175,7 +167,7 @@ namespace FB2Duplicates.Tests
             TestData.Write(inp, "s.fb2", TestData.Fb2("Сканированная", "Анна Сидорова", "Скан"));
             sc.ScanBook(inp, true);
             sc.FillLikeBooks(DBDataMode.Scan, false);
-            sc.db.InsBookNewStateInScan(1, Id(sc, dir, "f.fb2"), 1);
+            sc.db.InsBookNewStateInScan(1, TestData.BookId(sc.db, Path.Combine(dir, "f.fb2"), ""), 1);
             Assert.Equal(BookWorkResult.Updated, TestData.Results(sc.db.RetrieverScan, sc.db.CacheScan)["s.fb2"]);
 
             sc.db.DeleteAllBooks();

@@ -145,21 +145,13 @@ namespace FB2Duplicates.Tests
             return form;
         }
 
-        static int Id(MainForm form, string file, string inarc)
-        {
-            int id;
-            string fmd5, bmd5;
-            form.scanner.db.BookExists(file, inarc, out id, out fmd5, out bmd5);
-            return id;
-        }
-
         [Fact]
         public void EditedCopyIsWrittenBackIntoArchive()
         {
             string coll;
             MainForm form = Collection(out coll);
             string zip = Path.Combine(coll, "books.zip");
-            int id = Id(form, zip, "a.fb2");
+            int id = TestData.BookId(form.scanner.db, zip, "a.fb2");
             form.settings.ExternalViewer = Script("sed -i 's/Сад/Пруд/' \"$1\"");
             Timer t = AnswerYes();
             form.ViewBook(id, DBDataMode.Main);
@@ -183,7 +175,7 @@ namespace FB2Duplicates.Tests
             Assert.Contains("<p>текст</p>", File.ReadAllText(log));
             Assert.Contains("<p>дом</p>", File.ReadAllText(log));
 
-            int id = Id(form, Path.Combine(coll, "c.fb2"), "");
+            int id = TestData.BookId(form.scanner.db, Path.Combine(coll, "c.fb2"), "");
             File.Delete(Path.Combine(coll, "c.fb2"));
             Timer t = AnswerYes();
             form.ViewBook(id, DBDataMode.Main);
@@ -200,7 +192,7 @@ namespace FB2Duplicates.Tests
             MainForm form = Collection(out coll);
             string zip = Path.Combine(coll, "books.zip");
             Timer t = AnswerYes();
-            form.DeleteBook(Id(form, zip, "b.fb2"), DBDataMode.Main);
+            form.DeleteBook(TestData.BookId(form.scanner.db, zip, "b.fb2"), DBDataMode.Main);
             t.Stop();
             Assert.Equal(2, form.scanner.db.GetBookCount());
             Assert.Equal(1, form.scanner.fscanner.ReadBook(zip, "b.fb2", true).fError);
@@ -222,7 +214,7 @@ namespace FB2Duplicates.Tests
             form.CopyToCollection(1);
             string copy = Path.Combine(coll, "Ivanov_Petr_-_Novaya_kniga.fb2");
             Assert.True(File.Exists(copy), string.Join(",", Directory.GetFiles(coll)));
-            Assert.True(Id(form, copy, "") > 0);
+            Assert.True(TestData.BookId(form.scanner.db, copy, "") > 0);
             Assert.Equal(Resources.stBookUpdated, form.dgvBooks[2, 0].Value);
             form.Close();
         }

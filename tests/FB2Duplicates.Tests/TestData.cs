@@ -70,6 +70,14 @@ namespace FB2Duplicates.Tests
             return res;
         }
 
+        public static int BookId(DBWork db, string file, string inarc)
+        {
+            int id;
+            string fmd5, bmd5;
+            db.BookExists(file, inarc, out id, out fmd5, out bmd5);
+            return id;
+        }
+
         public static string Write(string dir, string name, string text, Encoding enc = null)
         {
             string fn = Path.Combine(dir, name);

@@ -32,6 +32,8 @@ namespace FB2Duplicates.Tests
             form.settings.ScanPath = "/tmp/новые";
             form.settings.bTranslit = true;
             form.Close();
+            // the database is detached on close, not left in the client's pool: it can be dropped
+            FirebirdSql.Data.FirebirdClient.FbConnection.DropDatabase(form.scanner.db.CurConnection.ConnectionString);
 
             AppSettings rd = new AppSettings();
             rd.LoadFromFile(MainForm.SettingsFile);

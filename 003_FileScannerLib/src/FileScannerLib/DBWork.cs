@@ -51,6 +51,7 @@ namespace FileScannerLib
 			connstring.ClientLibrary = System.IO.Path.Combine( pth, @"Client"+clientdll+"\\fbembed.dll");
 			connstring.UserID = "SYSDBA";
 			connstring.Password = "masterkey";
+			connstring.Pooling = false;
             if (!File.Exists(connstring.Database))
             {
                 FbConnection.CreateDatabase(connstring.ToString());

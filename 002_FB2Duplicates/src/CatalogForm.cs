@@ -23,7 +23,8 @@ namespace FB2Duplicates
             fdb = db;
             fretriever = new FbDataBooksRetriever(db.CurConnection);
             fcache = new Cache(fretriever, 100);
-            cbKind.SelectedIndex = 0;
+            // первое заполнение после создания окна: таблица при создании пересоздаёт свои столбцы
+            Load += delegate { cbKind.SelectedIndex = 0; };
         }
 
         /// <summary>

@@ -16,6 +16,9 @@ namespace FB2Duplicates.Tests
             sc.ReFillBookCollection(dir, true);
 
             CatalogForm form = new CatalogForm(sc.db);
+            form.Show();
+            Assert.False(form.dgvEntries.Columns[0].Visible);
+            Assert.Equal("Книг", form.dgvEntries.Columns[2].HeaderText);
             Assert.Equal(3, form.dgvBooks.RowCount);
             Assert.EndsWith("a1.fb2", (string)form.dgvBooks.Rows[0].Cells[2].Value);
 

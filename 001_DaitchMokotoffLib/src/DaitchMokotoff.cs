@@ -307,13 +307,13 @@ namespace DaitchMokotoffLib
 			}
 		}
 		/// <summary>
-		/// The loop starts two positions before the end, so an occurrence ending at the last
-		/// character, with nothing following, is never replaced.
+		/// The loop starts at the last occurrence that still has a character after it, so an
+		/// occurrence ending at the last character, with nothing following, is never replaced.
 		/// </summary>
 		private static void ReplaceBeforeChars(StringBuilder sb, string chars, string oldval, string newval)
 		{
 			if (sb.Length > oldval.Length)
-				for (int i = sb.Length - oldval.Length - 2; i >= 0; i--)
+				for (int i = sb.Length - oldval.Length - 1; i >= 0; i--)
 				{
 					if ((sb.ToString(i, oldval.Length) == oldval) &&
 								(chars.IndexOf(sb[i + oldval.Length]) >= 0)
@@ -331,7 +331,7 @@ namespace DaitchMokotoffLib
 		private static void ReplaceBeforeCharsInvert(StringBuilder sb, string chars, string oldval, string newval)
 		{
 			if (sb.Length > oldval.Length)
-				for (int i = sb.Length - oldval.Length - 2; i >= 0; i--)
+				for (int i = sb.Length - oldval.Length - 1; i >= 0; i--)
 				{
 					if ((sb.ToString(i, oldval.Length) == oldval) &&
 								(chars.IndexOf(sb[i + oldval.Length]) < 0)
@@ -361,12 +361,12 @@ namespace DaitchMokotoffLib
 			StringBuilder sb = new StringBuilder(" " + st.ToUpper());
 			sb.Replace('Ё', 'Е');
 			sb.Replace(" МАК;", " МАКК;");
-			while (sb[0] == ' ')
+			while (sb.Length > 0 && sb[0] == ' ')
 				sb.Remove(0, 1);
 			List<string> lstForms = new List<string>();
 			string[] words = sb.ToString().Split(WordDelimiters, StringSplitOptions.RemoveEmptyEntries);
 			// With a single word there are no prefix forms to build. An input consisting only of
-			// delimiters leaves words empty, and words[0] then throws.
+			// delimiters leaves words empty and adds no form.
 			if (words.Length > 1)
 			{
 				List<NameForm> lst = new List<NameForm>();
@@ -386,7 +386,7 @@ namespace DaitchMokotoffLib
 				}
 				GetPrefixForms(lstForms, "", lst, 0);
 			}
-			else
+			else if (words.Length == 1)
 			{
 				lstForms.Add(words[0]);
 			}

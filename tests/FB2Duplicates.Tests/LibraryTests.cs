@@ -16,6 +16,10 @@ namespace FB2Duplicates.Tests
             Assert.Contains("474659", DaitchMokotoffLib.DaitchMokotoff.Soundex("Schwarzenegger"));
             Assert.False(BookFile.FindCommonStrIn(DaitchMokotoffLib.DaitchMokotoff.Soundex("Иванов"), DaitchMokotoffLib.DaitchMokotoff.Soundex("Петров")));
             Assert.True(BookFile.FindCommonStrIn(DaitchMokotoffLib.DaitchMokotoff.Soundex("Иванов"), DaitchMokotoffLib.DaitchMokotoff.Soundex("Ivanov")));
+            // G before a final E also reads as SH
+            Assert.True(BookFile.FindCommonStrIn(DaitchMokotoffLib.DaitchMokotoff.Soundex("Serge"), DaitchMokotoffLib.DaitchMokotoff.Soundex("Серж")));
+            Assert.Empty(DaitchMokotoffLib.DaitchMokotoff.Soundex("  "));
+            Assert.Empty(DaitchMokotoffLib.DaitchMokotoff.Soundex("-."));
         }
 
         [Fact]

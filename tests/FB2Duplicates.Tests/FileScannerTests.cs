@@ -181,16 +181,22 @@ namespace FB2Duplicates.Tests
             TestData.Write(inp, "new.fb2", TestData.Fb2("Новая", "Пётр Иванов", "Новый"));
             TestData.Write(inp, "new2.fb2", TestData.Fb2("Новая", "Пётр Иванов", "Новый 2"));
             TestData.Write(inp, "other.fb2", TestData.Fb2("Другая", "Анна Сидорова", "Другой"));
+            TestData.Write(inp, "body.fb2", TestData.Fb2("Иная", "Иван Петров", "Текст"));
+            TestData.Write(inp, "body2.fb2", TestData.Fb2("Иная", "Иван Петров", "Текст"));
             sc.ReFillBookCollection(coll, true);
             sc.ScanBook(inp, true);
             sc.FillLikeBooks(DBDataMode.Scan, false);
             FbDataDoubleRetriever r = sc.db.RetrieverScan;
             Dictionary<string, BookWorkResult> res = TestData.Results(r, sc.db.CacheScan);
-            Assert.Equal(4, res.Count);
+            Assert.Equal(6, res.Count);
             Assert.Equal(BookWorkResult.New, res["other.fb2"]);
             Assert.Equal(BookWorkResult.NewWarn, res["new.fb2"]);
             Assert.Equal(BookWorkResult.NewWarn, res["new2.fb2"]);
             Assert.Equal(BookWorkResult.Equal, res["same.fb2"]);
+            Assert.Equal(BookWorkResult.DifDesc, res["body.fb2"]);
+            // the new-version band's own condition leaves the descriptions band whole
+            r.FilterMask = FbDataDoubleRetriever.FilterMaskDifDesc | FbDataDoubleRetriever.FilterMaskNewVer;
+            Assert.Equal(new[] { "body.fb2", "body2.fb2" }, TestData.Results(r, sc.db.CacheScan).Keys);
             sc.db.Disconnect();
         }
     }

@@ -100,6 +100,8 @@ namespace FB2Duplicates.Tests
             Assert.Equal(new[] { "a1.fb2", "a2.fb2" }, TestData.Results(r, sc.db.CacheMain).Keys);
             r.FilterMask = FbDataDoubleRetriever.FilterMaskNewVer | FbDataDoubleRetriever.FilterMaskOldVer | FbDataDoubleRetriever.FilterMaskDifDesc;
             Assert.Equal(new[] { "c1.fb2", "c2.fb2", "e1.fb2", "e2.fb2" }, TestData.Results(r, sc.db.CacheMain).Keys);
+            r.FilterMask = FbDataDoubleRetriever.FilterMaskDifDesc | FbDataDoubleRetriever.FilterMaskNewVerWarn;
+            Assert.Equal(new[] { "c1.fb2", "c2.fb2" }, TestData.Results(r, sc.db.CacheMain).Keys);
             sc.db.SetBookError(TestData.BookId(sc.db, Path.Combine(dir, "f.fb2"), ""), 3);
             r.FilterMask = FbDataDoubleRetriever.FilterMaskError;
             Assert.Equal(BookWorkResult.Error, TestData.Results(r, sc.db.CacheMain)["f.fb2"]);
@@ -132,6 +134,21 @@ namespace FB2Duplicates.Tests
             Assert.Equal(CompareResult3.Like, cr.Series[1, 0]);
             Assert.Null(cr.ISBN);
             Assert.False(BookFile.Compare(b1, null).IsDataFill);
+            Assert.Equal(new[] { "" }, new BookPerson().GetNameForSound());
+        }
+
+        [Fact]
+        public void AuthorsKnownByInitialsAreScoredAsInitials()
+        {
+            Scanner sc = TestData.NewScanner();
+            string dir = TestData.NewFolder();
+            TestData.Write(dir, "a.fb2", TestData.Fb2("Сад", "Иван Петров", "Один"));
+            TestData.Write(dir, "b.fb2", TestData.Fb2("Сад", "И. Петров", "Два"));
+            sc.ReFillBookCollection(dir, true);
+            DataTable t = new DataTable();
+            sc.db.FillDataTableForDoubles(t, TestData.BookId(sc.db, Path.Combine(dir, "a.fb2"), ""), DBDataMode.Main, DBDataMode.Main);
+            Assert.Equal(DBWork.PersonCmpEqInitials, (Convert.ToInt32(t.Rows.Cast<DataRow>().Single()["result"]) >> 10) & 0x1E);
+            sc.db.Disconnect();
         }
 
         [Fact]
@@ -193,6 +210,7 @@ namespace FB2Duplicates.Tests
             Assert.Equal(8, Convert.ToInt32(authors.Rows[0]["cnt"]));
             Assert.Single(sc.db.GetBooksAuthors('A', "сид").Rows);
             Assert.Empty(sc.db.GetBooksAuthors('A', "Я").Rows);
+            Assert.Equal("СИДОРОВА;АННА;;;;", sc.db.GetBooksAuthors('A', ">=с").Rows.Cast<DataRow>().Single()["name"]);
             Assert.Empty(sc.db.GetBooksAuthors('T', "").Rows);
             Assert.Single(sc.db.GetBooksByPerson(Convert.ToInt32(authors.Rows[1]["id"]), 'A').Rows);
             DataTable genres = sc.db.GetBooksGenres("s");
@@ -207,6 +225,7 @@ namespace FB2Duplicates.Tests
             DataTable dates = sc.db.GetBooksDates("");
             Assert.Equal(8, Convert.ToInt32(dates.Rows.Cast<DataRow>().Single()["cnt"]));
             Assert.Empty(sc.db.GetBooksDates("<'" + DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd") + "'").Rows);
+            Assert.Single(sc.db.GetBooksDates(">= " + DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd")).Rows);
             Assert.Single(sc.db.GetBooksByDate(3).Rows);
             sc.db.Disconnect();
         }
@@ -237,6 +256,15 @@ namespace FB2Duplicates.Tests
             Assert.Equal(new object[] { 7, DBDataMode.Scan, "/books/a.fb2" }, new object[] { got.bookid1, got.modef1, got.filename1 });
             for (int i = 0; i < 50 && epl.processes.Count > 0; i++)
                 System.Threading.Thread.Sleep(100);
+            Assert.Empty(epl.processes);
+            // programs that end together are each reported once and leave the list
+            int closedcount = 0;
+            epl.procclosed = ep => System.Threading.Interlocked.Increment(ref closedcount);
+            for (int i = 0; i < 50; i++)
+                epl.Add("true", "", "", "", i, DBDataMode.Main, "", "", "", 0, DBDataMode.Main);
+            for (int i = 0; i < 100 && (epl.processes.Count > 0 || closedcount < 50); i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.Equal(50, closedcount);
             Assert.Empty(epl.processes);
             Assert.Throws<System.ComponentModel.Win32Exception>(() => epl.Add("/no/such/program", "", "", tmp, 1, DBDataMode.Main, "", "", "", 0, DBDataMode.Main));
             Assert.Empty(epl.processes);

@@ -155,8 +155,8 @@ namespace FileScannerLib
                 }
                 else
                 {
-                    lstret.Add(lname.ToUpper() + ";" + mname.ToUpper());
-                    lstret.Add(mname.ToUpper() + ";" + lname.ToUpper());
+                    lstret.Add((lname ?? string.Empty).ToUpper() + ";" + mname.ToUpper());
+                    lstret.Add(mname.ToUpper() + ";" + (lname ?? string.Empty).ToUpper());
                 }
             }
             else
@@ -172,7 +172,7 @@ namespace FileScannerLib
                 }
                 else
                 {
-                    lstret.Add(lname.ToUpper());
+                    lstret.Add((lname ?? string.Empty).ToUpper());
                 }
             }
             return lstret;

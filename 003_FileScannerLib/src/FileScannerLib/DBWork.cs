@@ -515,7 +515,8 @@ namespace FileScannerLib
 			catch(Exception e)
 			{
 				errtxt = e.Message;
-				curTransaction.Rollback();
+				if (curTransaction.Connection != null)
+					curTransaction.Rollback();
 				res = false;
 			}
 			if (!res)
@@ -584,6 +585,17 @@ namespace FileScannerLib
 			return s.Replace("\'", "''");
 		}
 
+		/// <summary>
+		/// Фильтр каталога, начатый знаком сравнения: знак остается в запросе, значение (без кавычек) передается параметром @value
+		/// </summary>
+		private static string GetCompareCond(string cond, out string value)
+		{
+			value = cond.TrimStart('<', '>', '=');
+			string sign = cond.Substring(0, cond.Length - value.Length);
+			value = value.Trim().Trim('\'');
+			return " " + sign + " @value ";
+		}
+
 		public bool BookExists(string filename, string filenameinarc, out int id, out string fmd5, out string bmd5)
 		{
 			id = -1;
@@ -642,11 +654,12 @@ namespace FileScannerLib
 			
 			BookFile res = new BookFile();
 			res.id = bookid;
+			FbDataReader fbreader = null;
 
 			try
 			{
 				FbCommand fbinsCommand = new FbCommand("select * from " + tabprefix + "BOOK where id = " + bookid, CurConnection);
-				FbDataReader fbreader = fbinsCommand.ExecuteReader();
+				fbreader = fbinsCommand.ExecuteReader();
 				if (fbreader.Read())
 				{
 					for(int i = 0; i < fbreader.FieldCount; i++)
@@ -832,6 +845,8 @@ namespace FileScannerLib
 			}
 			catch
 			{
+				if (fbreader != null)
+					fbreader.Close();
 				res.fError = 101;
 			}
 			return res;
@@ -953,11 +968,11 @@ namespace FileScannerLib
 			}
 
 			if (author1.Count == 0 && author2.Count == 0) //оба пустые
-				return 104 | orderres;
+				return 100 | orderres;
 			else if (author1.Count == 0) 
-				return 40 | orderres;
+				return 36 | orderres;
 			else if (author2.Count == 0) 
-				return 72 | orderres;
+				return 68 | orderres;
 			
 			for (int i = author1.Count - 1; i >= 0; i--)//Сравниваем по звучанию
 			{
@@ -1193,15 +1208,19 @@ namespace FileScannerLib
 			
 
 			string cond = filter.Trim().ToUpper();
+			string value = string.Empty;
 			if (cond != string.Empty)
 				if ((cond[0] != '<') && (cond[0] != '>') && (cond[0] != '='))
 					cond = " like '" + GetQuoteDouble(cond) + "%' ";
+				else
+					cond = GetCompareCond(cond, out value);
 			
 			string filterwhere1 = string.Empty;
 			if (cond != string.Empty)
 				filterwhere1 = " and FULLSTR";
 			
 			FbCommand fbCommand = new FbCommand("select p.id,p.FULLSTR as name,pp.cnt from Person p,\r\n(select bp.person_id, count(person_id) cnt from " + table + " bp\r\n group by person_id\r\n) pp\r\nwhere p.id =  pp.person_id" + filterwhere1 + cond + " order by FULLSTR", CurConnection);
+			fbCommand.Parameters.AddWithValue("value", value);
 			FbDataAdapter fbda = new FbDataAdapter(fbCommand);
 			System.Data.DataTable tab = new System.Data.DataTable();
 			tab.Locale = CultureInfo.InvariantCulture;
@@ -1212,15 +1231,19 @@ namespace FileScannerLib
 		public DataTable GetBooksGenres(string filter)
 		{
 			string cond = filter.Trim();
+			string value = string.Empty;
 			if (cond != string.Empty)
 				if ((cond[0] != '<') && (cond[0] != '>') && (cond[0] != '='))
 					cond = " like '" + GetQuoteDouble(cond) + "%' ";
+				else
+					cond = GetCompareCond(cond, out value);
 
 			string filterwhere1 = string.Empty;
 			if (cond != string.Empty)
 				filterwhere1 = " and name";
 			
 			FbCommand fbCommand = new FbCommand("select g.id,g.name,pp.cnt from genre g,\r\n(select bg.genre_id, count(genre_id) cnt from book_genre bg\r\n group by genre_id\r\n) pp\r\nwhere g.id =  pp.genre_id" + filterwhere1 + cond + " order by name", CurConnection);
+			fbCommand.Parameters.AddWithValue("value", value);
 			FbDataAdapter fbda = new FbDataAdapter(fbCommand);
 			System.Data.DataTable tab = new System.Data.DataTable();
 			tab.Locale = CultureInfo.InvariantCulture;
@@ -1231,15 +1254,19 @@ namespace FileScannerLib
 		public DataTable GetBooksSeries(string filter)
 		{
 			string cond = filter.Trim().ToUpper();
+			string value = string.Empty;
 			if (cond != string.Empty)
 				if ((cond[0] != '<') && (cond[0] != '>') && (cond[0] != '='))
 					cond = " like '" + GetQuoteDouble(cond) + "%' ";
+				else
+					cond = GetCompareCond(cond, out value);
 
 			string filterwhere1 = string.Empty;
 			if (cond != string.Empty)
 				filterwhere1 = " and name_i";
 				
 			FbCommand fbCommand = new FbCommand("select g.id,g.name,pp.cnt from BSEQUENCE g,\r\n(select bg.seq_id, count(seq_id) cnt from book_seq bg\r\n group by seq_id\r\n) pp\r\nwhere g.id =  pp.seq_id" + filterwhere1 + cond + " order by name", CurConnection);
+			fbCommand.Parameters.AddWithValue("value", value);
 			FbDataAdapter fbda = new FbDataAdapter(fbCommand);
 			System.Data.DataTable tab = new System.Data.DataTable();
 			tab.Locale = CultureInfo.InvariantCulture;
@@ -1251,9 +1278,12 @@ namespace FileScannerLib
 		public DataTable GetBooksDates(string filter)
 		{
 			string cond = filter.Trim();
+			string value = string.Empty;
 			if (cond != string.Empty)
 				if ((cond[0] != '<') && (cond[0] != '>') && (cond[0] != '='))
 					cond = "like '" + GetQuoteDouble(cond) + "%' ";
+				else
+					cond = GetCompareCond(cond, out value);
 
 			string filterwhere1 = string.Empty;
 			if (cond != string.Empty)
@@ -1265,6 +1295,7 @@ namespace FileScannerLib
 			                                    "from book, (select min(date_upd) mindate from book) md \r\n"+
 			                                    "where datediff(day,  date_upd , current_date) < datediff(day,  mindate , current_date) "+filterwhere1 + cond +
 			                                    " group by  datediff(day,  date_upd,  current_date) order by datediff(day,  date_upd, current_date) desc", CurConnection);
+			fbCommand.Parameters.AddWithValue("value", value);
 			FbDataAdapter fbda = new FbDataAdapter(fbCommand);
 			System.Data.DataTable tab = new System.Data.DataTable();
 			tab.Locale = CultureInfo.InvariantCulture;

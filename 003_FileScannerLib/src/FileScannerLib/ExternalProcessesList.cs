@@ -84,7 +84,8 @@ namespace FileScannerLib
             // The entry is added before Start so an Exited event from a process that ends at once
             // can still find it; if Start throws, the entry is removed again and the exception is
             // rethrown to the caller.
-            processes.Add(ep);
+            lock (processes)
+                processes.Add(ep);
             try
             {
                 ep.process.Start();
@@ -99,45 +100,55 @@ namespace FileScannerLib
 
         public void Clear()
         {
-            processes.Clear();
+            lock (processes)
+            {
+                foreach (ExtProcess ep in processes)
+                    ep.process.Dispose();
+                processes.Clear();
+            }
         }
 
         public void Remove(Process p)
         {
-            for (int i = processes.Count - 1; i >= 0; i--)
-            {
-                if (p == processes[i].process)
+            lock (processes)
+                for (int i = processes.Count - 1; i >= 0; i--)
                 {
-                    processes.RemoveAt(i);
-                    return;
+                    if (p == processes[i].process)
+                    {
+                        processes[i].process.Dispose();
+                        processes.RemoveAt(i);
+                        return;
+                    }
                 }
-            }
         }
 
         /// <summary>
         /// Exited is raised on a thread-pool thread, so the callback runs off the UI thread and the
-        /// list is changed from there.
+        /// list is changed from there, under the lock that Add, Clear and Remove take too.
         /// </summary>
         void proc_Exited(object sender, EventArgs e)
         {
-            if (procclosed != null)
+            lock (processes)
             {
-                for (int i = processes.Count - 1; i >= 0; i--)
+                if (procclosed != null)
                 {
-                    if ((sender as Process) == processes[i].process)
+                    for (int i = processes.Count - 1; i >= 0; i--)
                     {
-                        if (procclosed == null)
+                        if ((sender as Process) == processes[i].process)
                         {
+                            if (procclosed == null)
+                            {
+                                break;
+                            }
+                            procclosed(processes[i]);
                             break;
                         }
-                        procclosed(processes[i]);
-                        break;
                     }
                 }
+                // The entry is removed even when no callback is set, so the list never keeps processes
+                // that have exited.
+                Remove(sender as Process);
             }
-            // The entry is removed even when no callback is set, so the list never keeps processes
-            // that have exited.
-            Remove(sender as Process);
         }
 
     }

@@ -158,7 +158,8 @@ namespace FileScannerLib
         {
             // Builds an OR of result bands, then ANDs or ORs the Updated and ferror terms. Bands
             // are tested in ascending order, so a band next to the previous clause widens that
-            // clause's upper bound instead of adding another OR.
+            // clause's upper bound instead of adding another OR; a band with a result_s term is
+            // ORed inside that clause.
             StringBuilder s = new StringBuilder();
             bool first = true;
             if ((iFilterMask & FilterMaskNew) != 0 && (iFilterMask & FilterMaskNewWarn) != 0)
@@ -206,9 +207,11 @@ namespace FileScannerLib
             {
                 if (s.Length > 8 && s.ToString().Substring(s.Length - 8, 7) == "2097152")
                 {
+                    // AND binds before OR, so the result_s term stays with the NewVer band and
+                    // leaves the earlier bands of the clause whole.
                     string sRep = "4194304";
                     if ((iFilterMask & FilterMaskNewVerWarn) == 0)
-                        sRep += " and coalesce(result_s,0) = 0";
+                        sRep = "2097152 OR Result >= 2097152 AND Result < 4194304 and coalesce(result_s,0) = 0";
                     s.Replace("2097152", sRep, s.Length - 8, 7);
                 }
                 else
@@ -227,7 +230,7 @@ namespace FileScannerLib
             {
                 if (s.Length > 8 && s.ToString().Substring(s.Length - 8, 7) == "2097152")
                 {
-                    string sRep = "4194304 and result_s > 0";
+                    string sRep = "2097152 OR Result >= 2097152 AND Result < 4194304 and result_s > 0";
                     s.Replace("2097152", sRep, s.Length - 8, 7);
                 }
                 else

@@ -68,9 +68,9 @@ namespace FileScannerLib
 			CurConnection  = new FbConnection(connstring.ToString());
 			CurConnection.Open();
             RetrieverScan = new FbDataDoubleRetriever(CurConnection, DBDataMode.Scan);
-            CacheScan = new Cache(RetrieverScan, PersonCmpNoAppend);
+            CacheScan = new Cache(RetrieverScan, 64);
             RetrieverMain = new FbDataDoubleRetriever(CurConnection, DBDataMode.Main);
-            CacheMain = new Cache(RetrieverMain, PersonCmpNoAppend);
+            CacheMain = new Cache(RetrieverMain, 64);
 		}
 
 		public void Disconnect()
@@ -250,7 +250,7 @@ namespace FileScannerLib
 		
 		public bool InsertBook(BookFile bf, DBDataMode mode, bool isappend)
 		{
-			string tabsuffix = (mode == DBDataMode.Main)? "": "SC_";
+			string tabprefix = (mode == DBDataMode.Main)? "": "SC_";
 			bool res = true;
 			string errtxt = "";
 			int bookid = 0;
@@ -261,7 +261,7 @@ namespace FileScannerLib
 				fbCommand.CommandType = CommandType.StoredProcedure;
 				if (isappend)
 				{
-					fbCommand.CommandText = tabsuffix + "GET_NEXT_BOOKID";
+					fbCommand.CommandText = tabprefix + "GET_NEXT_BOOKID";
 					FbParameter fpID = fbCommand.Parameters.Add("ID", FbDbType.Integer);
 					fpID.Direction = ParameterDirection.Output;
 					fbCommand.ExecuteNonQuery();
@@ -285,9 +285,9 @@ namespace FileScannerLib
 				catch{}
 				string cmdstr;
 				if (isappend) 
-					cmdstr = "insert into " + tabsuffix + "BOOK (ID,FERROR,VALID,TITLE,TITLE_I,TITLESRC,TITLESRC_I,BOOKDATE,LANG,LANGSRC,DOCID,DOCDATE,VERSION,DATE_INP,DATE_UPD,FILENAME,FNAMEINARC,FILEDATE,FILESIZE,FILEMD5,BODYMD5,PUBLISHER,PUB_CITY,PUB_YEAR,FORMAT,COVER,ANNO) values(@id,@FERROR,@VALID,@TITLE,@TITLE_I,@TITLESRC,@TITLESRC_I,@BOOKDATE,@LANG,@LANGSRC,@DOCID,@DOCDATE,@VERSION,@DATE_INP,@DATE_UPD,@FILENAME,@FNAMEINARC,@FILEDATE,@FILESIZE,@FILEMD5,@BODYMD5,@PUBLISHER,@PUB_CITY,@PUB_YEAR,@FORMAT,@COVER,@ANNO) ";
+					cmdstr = "insert into " + tabprefix + "BOOK (ID,FERROR,VALID,TITLE,TITLE_I,TITLESRC,TITLESRC_I,BOOKDATE,LANG,LANGSRC,DOCID,DOCDATE,VERSION,DATE_INP,DATE_UPD,FILENAME,FNAMEINARC,FILEDATE,FILESIZE,FILEMD5,BODYMD5,PUBLISHER,PUB_CITY,PUB_YEAR,FORMAT,COVER,ANNO) values(@id,@FERROR,@VALID,@TITLE,@TITLE_I,@TITLESRC,@TITLESRC_I,@BOOKDATE,@LANG,@LANGSRC,@DOCID,@DOCDATE,@VERSION,@DATE_INP,@DATE_UPD,@FILENAME,@FNAMEINARC,@FILEDATE,@FILESIZE,@FILEMD5,@BODYMD5,@PUBLISHER,@PUB_CITY,@PUB_YEAR,@FORMAT,@COVER,@ANNO) ";
 				else
-                    cmdstr = "update " + tabsuffix + "BOOK SET FERROR=@FERROR,VALID=@VALID,TITLE=@TITLE,TITLE_I=@TITLE_I,TITLESRC=@TITLESRC,TITLESRC_I=@TITLESRC_I,BOOKDATE=@BOOKDATE,LANG=@LANG,LANGSRC=@LANGSRC,DOCID=@DOCID,DOCDATE=@DOCDATE,VERSION=@VERSION,FILENAME=@FILENAME,FNAMEINARC=@FNAMEINARC,DATE_UPD=@DATE_UPD,FILEDATE=@FILEDATE,FILESIZE=@FILESIZE,FILEMD5=@FILEMD5,BODYMD5=@BODYMD5,PUBLISHER=@PUBLISHER,PUB_CITY=@PUB_CITY,PUB_YEAR=@PUB_YEAR,FORMAT=@FORMAT,COVER=@COVER,ANNO=@ANNO where id = @id ";
+                    cmdstr = "update " + tabprefix + "BOOK SET FERROR=@FERROR,VALID=@VALID,TITLE=@TITLE,TITLE_I=@TITLE_I,TITLESRC=@TITLESRC,TITLESRC_I=@TITLESRC_I,BOOKDATE=@BOOKDATE,LANG=@LANG,LANGSRC=@LANGSRC,DOCID=@DOCID,DOCDATE=@DOCDATE,VERSION=@VERSION,FILENAME=@FILENAME,FNAMEINARC=@FNAMEINARC,DATE_UPD=@DATE_UPD,FILEDATE=@FILEDATE,FILESIZE=@FILESIZE,FILEMD5=@FILEMD5,BODYMD5=@BODYMD5,PUBLISHER=@PUBLISHER,PUB_CITY=@PUB_CITY,PUB_YEAR=@PUB_YEAR,FORMAT=@FORMAT,COVER=@COVER,ANNO=@ANNO where id = @id ";
 
 
 				FbCommand fbinsCommand = new FbCommand(cmdstr, CurConnection, curTransaction);
@@ -332,39 +332,39 @@ namespace FileScannerLib
 				{
 					//Удалить все связанныу записи
                     fbinsCommand.Parameters.Clear();
-                    fbinsCommand.CommandText = "DELETE FROM " + tabsuffix + "BOOK_GENRE where book_id = @id";
+                    fbinsCommand.CommandText = "DELETE FROM " + tabprefix + "BOOK_GENRE where book_id = @id";
                     fbinsCommand.Parameters.AddWithValue("id", bookid);
                     fbinsCommand.ExecuteNonQuery();
 
                     fbinsCommand.Parameters.Clear();
-                    fbinsCommand.CommandText = "delete from " + tabsuffix + "BOOK_ISBN where book_id = @id";
+                    fbinsCommand.CommandText = "delete from " + tabprefix + "BOOK_ISBN where book_id = @id";
                     fbinsCommand.Parameters.AddWithValue("id", bookid);
                     fbinsCommand.ExecuteNonQuery();
 
                     fbinsCommand.Parameters.Clear();
-                    fbinsCommand.CommandText = "delete from " + tabsuffix + "BOOK_PERSON where book_id = @id";
+                    fbinsCommand.CommandText = "delete from " + tabprefix + "BOOK_PERSON where book_id = @id";
                     fbinsCommand.Parameters.AddWithValue("id", bookid);
 					fbinsCommand.ExecuteNonQuery();
 
                     fbinsCommand.Parameters.Clear();
-                    fbinsCommand.CommandText = "delete from " + tabsuffix + "BOOK_DOCAUTH where book_id = @id";
+                    fbinsCommand.CommandText = "delete from " + tabprefix + "BOOK_DOCAUTH where book_id = @id";
                     fbinsCommand.Parameters.AddWithValue("id", bookid);
 					fbinsCommand.ExecuteNonQuery();
 
                     fbinsCommand.Parameters.Clear();
-                    fbinsCommand.CommandText = "delete from " + tabsuffix + "BOOK_TRANSL where book_id = @id";
+                    fbinsCommand.CommandText = "delete from " + tabprefix + "BOOK_TRANSL where book_id = @id";
                     fbinsCommand.Parameters.AddWithValue("id", bookid);
 					fbinsCommand.ExecuteNonQuery();
 
                     fbinsCommand.Parameters.Clear();
-                    fbinsCommand.CommandText = "delete from " + tabsuffix + "BOOK_SEQ where book_id = @id";
+                    fbinsCommand.CommandText = "delete from " + tabprefix + "BOOK_SEQ where book_id = @id";
                     fbinsCommand.Parameters.AddWithValue("id", bookid);
 					fbinsCommand.ExecuteNonQuery();
 				}
 				
 				//Добавить жанры
                 fbCommand.Parameters.Clear();
-                fbCommand.CommandText = tabsuffix + "INSERT_BOOK_GENRE";
+                fbCommand.CommandText = tabprefix + "INSERT_BOOK_GENRE";
 				fbCommand.Parameters.Add("BOOK_ID", FbDbType.Integer);
 				fbCommand.Parameters.Add("SGENRE", FbDbType.VarChar);
 				fbCommand.Parameters.Add("P_ORDER", FbDbType.Integer);
@@ -384,7 +384,7 @@ namespace FileScannerLib
 				//Добавить серии
 				ix = 1;
                 fbCommand.Parameters.Clear();
-                fbCommand.CommandText = tabsuffix + "INSERT_BOOK_SEQUENCE";
+                fbCommand.CommandText = tabprefix + "INSERT_BOOK_SEQUENCE";
 				fbCommand.Parameters.Add("BOOK_ID", FbDbType.Integer);
 				fbCommand.Parameters.Add("SEQ_NAME", FbDbType.VarChar);
 				fbCommand.Parameters.Add("SEQ_NAME_I", FbDbType.VarChar);
@@ -423,7 +423,7 @@ namespace FileScannerLib
 				
 				//Добавить ISBN
                 fbinsCommand.Parameters.Clear();
-                fbinsCommand.CommandText = "insert into " + tabsuffix + "BOOK_ISBN (BOOK_ID,ISBN) values(@BOOK_ID,@ISBN) ";
+                fbinsCommand.CommandText = "insert into " + tabprefix + "BOOK_ISBN (BOOK_ID,ISBN) values(@BOOK_ID,@ISBN) ";
                 fbinsCommand.Parameters.Add("BOOK_ID", FbDbType.Integer);
                 fbinsCommand.Parameters.Add("ISBN", FbDbType.VarChar);
 				fbinsCommand.Prepare();
@@ -437,7 +437,7 @@ namespace FileScannerLib
 				int curnum = 1;
 				int personnum = -1;
 				//Добавить авторов
-				FbCommand insCommand = new FbCommand("insert into " + tabsuffix + "BOOK_PERSON (BOOK_ID,PERSON_ID,P_ORDER,PERSON_T) values (@BOOK_ID,@PERSON_ID,@P_ORDER,@PERSON_T) ", CurConnection, curTransaction);
+				FbCommand insCommand = new FbCommand("insert into " + tabprefix + "BOOK_PERSON (BOOK_ID,PERSON_ID,P_ORDER,PERSON_T) values (@BOOK_ID,@PERSON_ID,@P_ORDER,@PERSON_T) ", CurConnection, curTransaction);
 				insCommand.Parameters.Add("BOOK_ID", FbDbType.Integer);
 				insCommand.Parameters.Add("PERSON_ID", FbDbType.Integer);
 				insCommand.Parameters.Add("P_ORDER", FbDbType.Integer);
@@ -467,7 +467,7 @@ namespace FileScannerLib
 
 				//Документные авторы
                 insCommand.Parameters.Clear();
-                insCommand.CommandText = "insert into " + tabsuffix + "BOOK_DOCAUTH (BOOK_ID,PERSON_ID,P_ORDER) values (@BOOK_ID,@PERSON_ID,@P_ORDER) ";
+                insCommand.CommandText = "insert into " + tabprefix + "BOOK_DOCAUTH (BOOK_ID,PERSON_ID,P_ORDER) values (@BOOK_ID,@PERSON_ID,@P_ORDER) ";
                 insCommand.Parameters.Add("BOOK_ID", FbDbType.Integer);
                 insCommand.Parameters.Add("PERSON_ID", FbDbType.Integer);
                 insCommand.Parameters.Add("P_ORDER", FbDbType.Integer);
@@ -484,7 +484,7 @@ namespace FileScannerLib
 
 				//Переводчики
                 insCommand.Parameters.Clear();
-                insCommand.CommandText = "insert into " + tabsuffix + "BOOK_TRANSL (BOOK_ID,PERSON_ID,P_ORDER) values (@BOOK_ID,@PERSON_ID,@P_ORDER) ";
+                insCommand.CommandText = "insert into " + tabprefix + "BOOK_TRANSL (BOOK_ID,PERSON_ID,P_ORDER) values (@BOOK_ID,@PERSON_ID,@P_ORDER) ";
                 insCommand.Parameters.Add("BOOK_ID", FbDbType.Integer);
                 insCommand.Parameters.Add("PERSON_ID", FbDbType.Integer);
                 insCommand.Parameters.Add("P_ORDER", FbDbType.Integer);
@@ -527,14 +527,14 @@ namespace FileScannerLib
 
 		public bool DeleteBook(int bookid, DBDataMode mode)
 		{
-			string tabsuffix = (mode == DBDataMode.Main)? "": "SC_";
+			string tabprefix = (mode == DBDataMode.Main)? "": "SC_";
 			string modestr = (mode == DBDataMode.Main)? "= 1": ">=2";
 			bool res = true;
 			string errtxt = "";
 			FbTransaction curTransaction = CurConnection.BeginTransaction();
 			try
 			{
-                FbCommand fbinsCommand = new FbCommand("DELETE FROM " + tabsuffix + "BOOK where id = @id", CurConnection, curTransaction);
+                FbCommand fbinsCommand = new FbCommand("DELETE FROM " + tabprefix + "BOOK where id = @id", CurConnection, curTransaction);
                 fbinsCommand.Parameters.AddWithValue("id", bookid);
 				fbinsCommand.ExecuteNonQuery();
                 fbinsCommand.Parameters.Clear();
@@ -890,7 +890,7 @@ namespace FileScannerLib
 		public int CompareAuthors(DBDataMode mode1, int id1, DBDataMode mode2, int id2, char atype)
 		{
 			int res = 0;
-			int orderres = 1;
+			int orderres = PersonCmpOrder;
 			List<BookPerson> author1 = GetBookAuthors(mode1, id1, atype);
 			List<BookPerson> author2 = GetBookAuthors(mode2, id2, atype);
 			if (author1.Count == 0 || author2.Count == 0)
@@ -899,7 +899,7 @@ namespace FileScannerLib
 			for (int i = author1.Count - 1; i >= 0; i--)//Сравниваем полностью
 				for (int j = author2.Count - 1;j >= 0; j--)
 				{
-					if (((BookPerson)author1[i]).GetFullStr() == ((BookPerson)author2[j]).GetFullStr())
+					if (author1[i].GetFullStr() == author2[j].GetFullStr())
 					{
 						if (i != j)
 							orderres = 0;
@@ -912,17 +912,17 @@ namespace FileScannerLib
 					System.Windows.Forms.Application.DoEvents();
 				}
 			if (author1.Count == 0 && author2.Count == 0) //оба пустые
-				return 112 | orderres;
+				return PersonCmpEqual | PersonCmpNoRemove | PersonCmpNoAppend | orderres;
 			else if (author1.Count == 0) 
-				return 48 | orderres;
+				return PersonCmpEqual | PersonCmpNoRemove | orderres;
 			else if (author2.Count == 0) 
-				return 80 | orderres;
+				return PersonCmpEqual | PersonCmpNoAppend | orderres;
 			for (int i = author1.Count - 1; i >= 0; i--)//Сравниваем по имени и фамилии
 			{
-				List<string> auth1str = ((BookPerson)author1[i]).GetNameForms();
+				List<string> auth1str = author1[i].GetNameForms();
 				for (int j = author2.Count - 1; j >= 0; j--)
 				{
-					List<string> auth2str = ((BookPerson)author2[j]).GetNameForms();
+					List<string> auth2str = author2[j].GetNameForms();
 					if (BookFile.FindCommonStrIn(auth1str, auth2str))
 					{
 						if (i != j)
@@ -939,18 +939,18 @@ namespace FileScannerLib
 				auth1str.Clear();
 			}
 			if (author1.Count == 0 && author2.Count == 0) //оба пустые
-				return 104 | orderres;
+				return PersonCmpEq2Name | PersonCmpNoRemove | PersonCmpNoAppend | orderres;
 			else if (author1.Count == 0) 
-				return 40 | orderres;
+				return PersonCmpEq2Name | PersonCmpNoRemove | orderres;
 			else if (author2.Count == 0) 
-				return 72 | orderres;
+				return PersonCmpEq2Name | PersonCmpNoAppend | orderres;
 			
 			for (int i = author1.Count - 1; i >= 0; i--)//Сравниваем по инициалам и фамилии
 			{
-				List<string> auth1str = ((BookPerson)author1[i]).GetNameFormsShort();
+				List<string> auth1str = author1[i].GetNameFormsShort();
 				for (int j = author2.Count - 1; j >= 0; j--)
 				{
-					List<string> auth2str = ((BookPerson)author2[j]).GetNameFormsShort();
+					List<string> auth2str = author2[j].GetNameFormsShort();
 					if (BookFile.FindCommonStrIn(auth1str, auth2str))
 					{
 						if (i != j)
@@ -968,22 +968,22 @@ namespace FileScannerLib
 			}
 
 			if (author1.Count == 0 && author2.Count == 0) //оба пустые
-				return 100 | orderres;
+				return PersonCmpEqInitials | PersonCmpNoRemove | PersonCmpNoAppend | orderres;
 			else if (author1.Count == 0) 
-				return 36 | orderres;
+				return PersonCmpEqInitials | PersonCmpNoRemove | orderres;
 			else if (author2.Count == 0) 
-				return 68 | orderres;
+				return PersonCmpEqInitials | PersonCmpNoAppend | orderres;
 			
 			for (int i = author1.Count - 1; i >= 0; i--)//Сравниваем по звучанию
 			{
-				List<string> auth1str = ((BookPerson)author1[i]).GetNameForSound();
+				List<string> auth1str = author1[i].GetNameForSound();
 			    bool found = false;
 				foreach(string key in auth1str)
 				{
 					List<string> fsound = DaitchMokotoffLib.DaitchMokotoff.Soundex(key);
 					for (int j = author2.Count - 1; j >= 0; j--)
 					{
-						List<string> lstnames2 = ((BookPerson)author2[j]).GetNameForSound();
+						List<string> lstnames2 = author2[j].GetNameForSound();
 						foreach(string key2 in lstnames2)
 						{
 							List<string> ssound = DaitchMokotoffLib.DaitchMokotoff.Soundex(key2);
@@ -1012,11 +1012,11 @@ namespace FileScannerLib
 				auth1str.Clear();
 			}
 			if (author1.Count == 0 && author2.Count == 0) //оба пустые
-				return 98 | orderres;
+				return PersonCmpEqLikes | PersonCmpNoRemove | PersonCmpNoAppend | orderres;
 			else if (author1.Count == 0) 
-				return 34 | orderres;
+				return PersonCmpEqLikes | PersonCmpNoRemove | orderres;
 			else if (author2.Count == 0) 
-				return 66 | orderres;
+				return PersonCmpEqLikes | PersonCmpNoAppend | orderres;
 			
 			return res;
 		}
@@ -1061,7 +1061,7 @@ namespace FileScannerLib
                     string fm2 = fbreader.GetString(10);
                     string dcid1 = fbreader.GetString(11);
                     string dcid2 = fbreader.GetString(12);
-                    string tabsuffix = (rmode == 1) ? "" : "SC_";
+                    string tabprefix2 = (rmode == 1) ? "" : "SC_";
                     int ar = 0;
 
 
@@ -1081,7 +1081,7 @@ namespace FileScannerLib
                             else
                             {
                                 FbCommand fbCommand2 = new FbCommand("select count(*) from " + tabprefix +
-                                                                     "book_isbn bi1, " + tabsuffix +
+                                                                     "book_isbn bi1, " + tabprefix2 +
                                                                      "book_isbn bi2 where bi1.book_id = @id1 and bi2.book_id = @id2 and bi1.isbn = bi2.isbn",
                                                                      CurConnection);
                                 fbCommand2.Parameters.AddWithValue("id1", bid1);

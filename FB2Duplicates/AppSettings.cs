@@ -127,7 +127,7 @@ namespace FB2Duplicates
             // all fields are reset, not kept.
             XmlDocument xDoc = null;
             
-            // если подходящего файла нет - оставл€ем дефолтные настройки
+            // если подходящего файла нет - оставляем дефолтные настройки
             if (File.Exists(fn))
             {
                 xDoc = new XmlDocument();

@@ -54,8 +54,7 @@ namespace FileScannerLib
                     new char[unicode.GetCharCount(
                         Coverpage, 0, Coverpage.Length)];
                 unicode.GetChars(Coverpage, 0, Coverpage.Length, unicodeChars, 0);
-                string unicodeString = new string(unicodeChars);
-                return unicodeString;
+                return new string(unicodeChars);
             }
         }
 
@@ -341,7 +340,7 @@ namespace FileScannerLib
         /// can only give Like or LikeNoOrder. A pass runs only while both sides still have an
         /// unmatched person.
         /// </summary>
-        private static CompareResult3[,] ComparePerosns(List<BookPerson> g1, List<BookPerson> g2)
+        private static CompareResult3[,] ComparePersons(List<BookPerson> g1, List<BookPerson> g2)
         {
             CompareResult3[,] ares = InitCompareArray(g1.Count, g2.Count);
             int i, j;
@@ -597,7 +596,7 @@ namespace FileScannerLib
         /// </summary>
         public static BookFileCompareResult Compare(BookFile bf1, BookFile bf2)
         {
-            BookFileCompareResult ares = new BookFileCompareResult(); ;
+            BookFileCompareResult ares = new BookFileCompareResult();
 
             if (bf2 == null)
             {
@@ -658,10 +657,10 @@ namespace FileScannerLib
             ares.Genres = CompareGenres(bf1.lstGenges, bf2.lstGenges);
             ares.Series = CompareSeries(bf1.lstSeries, bf2.lstSeries);
             ares.SrcSeries = CompareSeries(bf1.lstSrcSeries, bf2.lstSrcSeries);
-            ares.DocAuthors = ComparePerosns(bf1.lstDocAuthors, bf2.lstDocAuthors);
-            ares.Authors = ComparePerosns(bf1.lstAuthors, bf2.lstAuthors);
-            ares.SrcAuthors = ComparePerosns(bf1.lstSrcAuthors, bf2.lstSrcAuthors);
-            ares.Translaters = ComparePerosns(bf1.lstTranslaters, bf2.lstTranslaters);
+            ares.DocAuthors = ComparePersons(bf1.lstDocAuthors, bf2.lstDocAuthors);
+            ares.Authors = ComparePersons(bf1.lstAuthors, bf2.lstAuthors);
+            ares.SrcAuthors = ComparePersons(bf1.lstSrcAuthors, bf2.lstSrcAuthors);
+            ares.Translaters = ComparePersons(bf1.lstTranslaters, bf2.lstTranslaters);
 
             //изображения
             ares.Coverpage = (CompareBytes(bf1.Coverpage, bf2.Coverpage)) ? CompareResult3.Equal : CompareResult3.NotEqual;

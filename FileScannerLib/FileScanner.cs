@@ -277,8 +277,7 @@ namespace FileScannerLib
 
         private static BookPerson ReadPerson(XmlNode n)
         {
-            BookPerson bp = new BookPerson(Text(n, "first-name"), Text(n, "last-name"), Text(n, "middle-name"), Text(n, "nickname"), Text(n, "home-page"), Text(n, "email"));
-            return bp;
+            return new BookPerson(Text(n, "first-name"), Text(n, "last-name"), Text(n, "middle-name"), Text(n, "nickname"), Text(n, "home-page"), Text(n, "email"));
         }
 
         private static string Text(XmlNode n, string name)

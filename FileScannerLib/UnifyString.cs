@@ -178,9 +178,9 @@ namespace FileScannerLib
         /// <summary>
         /// Обрезаем строку до заданного размера
         /// </summary>
-        /// <param name="s">Входная строка para-para-para-danie</param>
+        /// <param name="s">Входная строка</param>
         /// <param name="len">Длина</param>
-        /// <returns>Результат para-para-</returns>
+        /// <returns>Результат</returns>
         public static string TestLength(string s, int len)
         {
             // Null or empty input is returned unchanged. len must not be negative once s is longer

@@ -50,15 +50,15 @@ namespace BookNameMacroLib
                 // Subtracts 9 from the error line to offset the wrapper lines placed before the
                 // script, so the line number refers to the user's own code. Only the first error
                 // is reported.
-                throw new ArgumentException(string.Format("Ошибка компиляции скрипта для получения имени файла книги\nLine: {0}, Column: {1}, Error: {2}", cr.Errors[0].Line-9, cr.Errors[0].Column, cr.Errors[0].ErrorText));
+                throw new ArgumentException(string.Format(stErrGetBookName + "\nLine: {0}, Column: {1}, Error: {2}", cr.Errors[0].Line-9, cr.Errors[0].Column, cr.Errors[0].ErrorText));
             }
             
             // The name must match the namespace and class written in the generated source above.
             object o = cr.CompiledAssembly.CreateInstance("BookNameMacroLib.BookFileName");
-            if (o == null) { throw new ArgumentException("Ошибка компиляции скрипта для получения имени файла книги: create class error!"); }
+            if (o == null) { throw new ArgumentException(stErrGetBookName + ": create class error!"); }
             
             macro = o as IMacro;
-            if (macro == null) { throw new ArgumentException("Ошибка компиляции скрипта для получения имени файла книги: interface IMacro error!"); }
+            if (macro == null) { throw new ArgumentException(stErrGetBookName + ": interface IMacro error!"); }
         }
         
         public string GetBookName(BookFile bf)

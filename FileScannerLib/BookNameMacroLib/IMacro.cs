@@ -2,8 +2,9 @@ using FileScannerLib;
 
 namespace BookNameMacroLib
 {
-    // Summary:
-    //     Defines a macro
+    /// <summary>
+    /// Defines a macro
+    /// </summary>
     public interface IMacro
     {
         /// <summary>
